@@ -4,14 +4,9 @@ using DRAVEVIO.Robotics;
 using DRAVEVIO.Robotics.Controllers;
 using DRAVEVIO.Robotics.Controllers.RapidDomain;
 using DRAVEVIO.Robotics.Tps.Windows.Forms;
-using DRAVEVIO.Robotics.GTPU;
 using DRAVEVIO.Robotics.Dcl;
-using DRAVEVIO.Robotics.Dcl.Controller;
-using DRAVEVIO.Robotics.Dcl.Controller.Symbolic;
 using DRAVEVIO.Robotics.Dcl.Rapid;
-using DRAVEVIO.Robotics.Tps.SystemSettings;
 using DRAVEVIO.Robotics.Dcl.Motion;
-using DRAVEVIO.Robotics.Controllers.IOSystemDomain;
 
 namespace DRAVEVIO.Robotics.Tps.Calibration
 {

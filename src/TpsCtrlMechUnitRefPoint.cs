@@ -2,17 +2,11 @@ using System;
 using System.Windows.Forms;
 using DRAVEVIO.Robotics.Tps.Windows.Forms;
 
-using DRAVEVIO.Robotics.GTPU.Windows.Forms;
 using DRAVEVIO.Robotics.Dcl;
-using DRAVEVIO.Robotics.Dcl.Base;
-using DRAVEVIO.Robotics.Dcl.FileSystem;
 using DRAVEVIO.Robotics.Dcl.Rapid;
 using DRAVEVIO.Robotics.Dcl.Motion;
-using DRAVEVIO.Robotics.Dcl.DataCalibration;
-using DRAVEVIO.Robotics.Dcl.DataCalibration.Place;
 using DRAVEVIO.Robotics.Dcl.Cfg;
 using System.Drawing;
-using DRAVEVIO.Robotics.Reflection;
 using System.Text;
 using System.Globalization;
 using DRAVEVIO.Robotics.Tps.Calibration;

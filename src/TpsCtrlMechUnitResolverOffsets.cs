@@ -8,8 +8,6 @@ using DRAVEVIO.Robotics.Dcl;
 using DRAVEVIO.Robotics.Dcl.Motion;
 using DRAVEVIO.Robotics.Tps.Controls;
 using DRAVEVIO.Robotics.Tps.Windows.Forms;
-using Calib_Data;
-using Dcl.Calib;
 
 namespace DRAVEVIO.Robotics.Tps.Calibration
 {

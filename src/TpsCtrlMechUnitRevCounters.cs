@@ -2,10 +2,9 @@ using System;
 using System.Text;
 using System.Windows.Forms;
 
+using DRAVEVIO.Robotics.Dcl;
 using DRAVEVIO.Robotics.Dcl.Motion;
 using DRAVEVIO.Robotics.Tps.Windows.Forms;
-using Calib_Data;
-using Dcl.Calib;
 
 namespace DRAVEVIO.Robotics.Tps.Calibration
 {

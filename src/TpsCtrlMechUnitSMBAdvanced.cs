@@ -5,9 +5,6 @@ using DRAVEVIO.Robotics.Tps.Resources;
 using DRAVEVIO.Robotics.Tps.Windows.Forms;
 using System.Windows.Forms;
 using System.Drawing;
-using DRAVEVIO.Robotics.Dcl.RapidData.SystemData;
-using DRAVEVIO.Robotics.Tps.Window;
-using DRAVEVIO.Robotics.Dcl.ExceptionHandler;
 using DRAVEVIO.Robotics.Dcl;
 using DRAVEVIO.Robotics.Dcl.Cfg;
 

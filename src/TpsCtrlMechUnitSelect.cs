@@ -3,16 +3,11 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Text;
 using System.Windows.Forms;
-using DRAVEVIO.Robotics.Controllers.Discovery;
 using DRAVEVIO.Robotics.Controllers.MotionDomain;
-using DRAVEVIO.Robotics.Dcl.ExceptionHandler;
-using DRAVEVIO.Robotics.Dcl.RapidData.SystemData;
 using DRAVEVIO.Robotics.Dcl.Motion;
 using DRAVEVIO.Robotics.Dcl;
 using DRAVEVIO.Robotics.Tps.Resources;
-using DRAVEVIO.Robotics.Tps.SysSettings;
 using DRAVEVIO.Robotics.Tps.Windows.Forms;
-using DRAVEVIO.Robotics.Tps.Window;
 using DRAVEVIO.Robotics.Dcl.Cfg;
 
 namespace DRAVEVIO.Robotics.Tps.Calibration
