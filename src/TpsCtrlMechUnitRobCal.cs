@@ -111,7 +111,9 @@ namespace DRAVEVIO.Robotics.Tps.Calibration
 						if ( _calibUI != null )
 						{
 							// CloseMe runs before Dispose so that the manual calibration view
-							// shuts down while it is still a live control.
+							// shuts down while it is still a live control. Its Closed handler is
+							// detached first: it would dispose the view and show this one again.
+							_calibUI.Closed -= new EventHandler(MechUnitCtrl_Closed);
 							_calibUI.CloseMe();
 							_calibUI.Dispose();
 							_calibUI = null;

@@ -20,28 +20,14 @@ namespace DRAVEVIO.Robotics.Tps.Resources
         /// <summary>The text for the key; the key itself when there is none.</summary>
         public string GetString(string key)
         {
-            try
-            {
-                string s = _resources.GetString(key);
-                return s ?? key;
-            }
-            catch (MissingManifestResourceException)
-            {
-                return key;
-            }
+            string s = _resources.GetString(key);
+            return s ?? key;
         }
 
         /// <summary>The image of that name, or null.</summary>
         public Image GetImage(string name)
         {
-            try
-            {
-                return _resources.GetObject(name) as Image;
-            }
-            catch (MissingManifestResourceException)
-            {
-                return null;
-            }
+            return _resources.GetObject(name) as Image;
         }
     }
 }
@@ -56,55 +42,52 @@ namespace DRAVEVIO.Robotics.Tps.Settings
 
     /// <summary>
     /// The pendant's system settings: lines "section.name=value" in a text file (FileName),
-    /// read on construction.
+    /// read at every call, so a change shows at once.
     /// </summary>
     public class TpsFPSystemSettings
     {
-        private static string _fileName =
-            Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "pendant-settings.ini");
-
-        private readonly Dictionary<string, string> _values = new Dictionary<string, string>();
+        /// <summary>The settings file.</summary>
+        public static string FileName = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "pendant-settings.ini");
 
         public TpsFPSystemSettings(string s)
         {
-            if (!File.Exists(_fileName))
-            {
-                return;
-            }
-            foreach (string line in File.ReadAllLines(_fileName))
-            {
-                int eq = line.IndexOf('=');
-                if (eq > 0 && !line.TrimStart().StartsWith("#"))
-                {
-                    _values[line.Substring(0, eq).Trim()] = line.Substring(eq + 1);
-                }
-            }
-        }
-
-        /// <summary>The settings file.</summary>
-        public static string FileName
-        {
-            get { return _fileName; }
-            set { _fileName = value; }
         }
 
         /// <summary>The value, or String.Empty when it is not set.</summary>
         public string GetProperty(string section, string name)
         {
             string value;
-            return _values.TryGetValue(section + "." + name, out value) ? value : String.Empty;
+            return Read().TryGetValue(section + "." + name, out value) ? value : String.Empty;
         }
 
         /// <summary>Sets the value and writes the file at once.</summary>
         public void SetProperty(string section, string name, string value)
         {
-            _values[section + "." + name] = value ?? String.Empty;
+            Dictionary<string, string> values = Read();
+            values[section + "." + name] = value ?? String.Empty;
             List<string> lines = new List<string>();
-            foreach (KeyValuePair<string, string> pair in _values)
+            foreach (KeyValuePair<string, string> pair in values)
             {
                 lines.Add(pair.Key + "=" + pair.Value);
             }
-            File.WriteAllLines(_fileName, lines.ToArray());
+            File.WriteAllLines(FileName, lines.ToArray());
+        }
+
+        private static Dictionary<string, string> Read()
+        {
+            Dictionary<string, string> values = new Dictionary<string, string>();
+            if (File.Exists(FileName))
+            {
+                foreach (string line in File.ReadAllLines(FileName))
+                {
+                    int eq = line.IndexOf('=');
+                    if (eq > 0)
+                    {
+                        values[line.Substring(0, eq)] = line.Substring(eq + 1);
+                    }
+                }
+            }
+            return values;
         }
     }
 }
