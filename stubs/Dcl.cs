@@ -29,7 +29,7 @@ namespace DRAVEVIO.Robotics.Dcl
         static void Report(object sender, string method, Exception e, string msg = null)
         {
             string who = sender as string ?? (sender == null ? "" : sender.GetType().Name);
-            Console.Error.WriteLine("{0} {1}: {2}{3}", who, method, e == null ? "" : e.Message, msg == null ? "" : " " + msg);
+            Console.Error.WriteLine("{0} {1}: {2}{3}", who, method, e, msg == null ? "" : " " + msg);
         }
         public static void GenerateException(object sender, string method, Exception e) { Report(sender, method, e); }
         public static void HandleException(object sender, string method, Exception e) { Report(sender, method, e); }

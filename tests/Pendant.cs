@@ -116,10 +116,17 @@ sealed class Pendant : IDisposable
 			if (row.Text == text)
 				item = row;
 		Assert.True(item != null, "no row " + text);
-		item.Selected = true;
-		item.Focused = true;
+		Tap(list, item.Index);
 		typeof(ListView).GetMethod("OnItemActivate", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(list, new object[] { EventArgs.Empty });
 		Application.DoEvents();
+	}
+
+	/// <summary>Taps a row: it alone is selected.</summary>
+	public static void Tap(ListView list, int row)
+	{
+		foreach (ListViewItem item in list.Items)
+			item.Selected = item.Index == row;
+		list.Items[row].Focused = true;
 	}
 
 	public void Dispose()
