@@ -37,7 +37,7 @@ public class BaseFrameTests
 		using (Pendant p = new Pendant())
 		{
 			p.Calib();
-			p.Method("Base Frame", "Base Frame of the Robot");
+			p.Method("Base Frame", "Robot Base Frame");
 			ListView points = p.List();
 			Assert.Equal(new[] { "Point1 | Not modified", "Point2 | Not modified" }, Pendant.Rows(points));
 			Assert.Null(p.Find<Button>(b => b.Text == "Calibrate" && b.Enabled));
@@ -141,7 +141,7 @@ public class BaseFrameTests
 			UnitData measurement = ControllerData.FindUnit("MEAS_1");
 			File.Delete(ControllerData.LocalPath("/hd0a/rel.pts"));
 			p.Calib();
-			p.Method("Base Frame", "Base Frame of the Robot, Relative");
+			p.Method("Base Frame", "Relative Base Frame");
 			ComboBox count = p.Find<ComboBox>(c => true);
 			Assert.Equal("3", count.Text);
 			ListView points = p.List();
