@@ -46,43 +46,32 @@ namespace DRAVEVIO.Robotics.WinCore.TPAppFwkRuntime
 
         public static void SubscribeCategory(object subscriber, TafReflectorEventHandler h, string category)
         {
-            lock (_subscribers)
+            List<TafReflectorEventHandler> list;
+            if (!_subscribers.TryGetValue(category, out list))
             {
-                List<TafReflectorEventHandler> list;
-                if (!_subscribers.TryGetValue(category, out list))
-                {
-                    list = new List<TafReflectorEventHandler>();
-                    _subscribers[category] = list;
-                }
-                list.Add(h);
+                list = new List<TafReflectorEventHandler>();
+                _subscribers[category] = list;
             }
+            list.Add(h);
         }
 
         public static void UnsubscribeCategory(object subscriber, TafReflectorEventHandler h, string category)
         {
-            lock (_subscribers)
+            List<TafReflectorEventHandler> list;
+            if (_subscribers.TryGetValue(category, out list))
             {
-                List<TafReflectorEventHandler> list;
-                if (_subscribers.TryGetValue(category, out list))
-                {
-                    list.Remove(h);
-                }
+                list.Remove(h);
             }
         }
 
         public static void SendTafReflectorMessage(TafReflectionMessage m)
         {
-            TafReflectorEventHandler[] handlers;
-            lock (_subscribers)
+            List<TafReflectorEventHandler> list;
+            if (!_subscribers.TryGetValue(m.Category, out list))
             {
-                List<TafReflectorEventHandler> list;
-                if (!_subscribers.TryGetValue(m.Category, out list))
-                {
-                    return;
-                }
-                handlers = list.ToArray();
+                return;
             }
-            foreach (TafReflectorEventHandler h in handlers)
+            foreach (TafReflectorEventHandler h in list.ToArray())
             {
                 h(null, m);
             }

@@ -68,7 +68,6 @@ namespace DRAVEVIO.Robotics.Tps.Controls
         /// <summary>Whether the '-' key is offered.</summary>
         public bool EnableSign
         {
-            get { return _signKey.Enabled; }
             set { _signKey.Enabled = value; }
         }
 
@@ -156,8 +155,6 @@ namespace DRAVEVIO.Robotics.Tps.Controls
     {
         private readonly ButtonCollection _buttons;
         private TpsCtrlToolBarButton _selectedItem;
-        private bool _integralHeight;
-        private int _itemHeight;
 
         /// <summary>Raised with the clicked button as sender, after it became the selected one.</summary>
         public event EventHandler ItemSelected;
@@ -173,21 +170,20 @@ namespace DRAVEVIO.Robotics.Tps.Controls
             get { return _buttons; }
         }
 
+        /// <summary>The buttons keep their own height.</summary>
         public bool IntegralHeight
         {
-            get { return _integralHeight; }
-            set { _integralHeight = value; }
+            set { }
         }
 
+        /// <summary>The buttons keep their own height.</summary>
         public int ItemHeight
         {
-            get { return _itemHeight; }
-            set { _itemHeight = value; }
+            set { }
         }
 
         public TpsCtrlToolBarButton SelectedItem
         {
-            get { return _selectedItem; }
             set
             {
                 if (_selectedItem != null)
