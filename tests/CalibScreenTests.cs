@@ -132,4 +132,30 @@ public class CalibScreenTests
 			Assert.Equal(new[] { Controller.RestartModeType.MOTION_RESET }, ControllerData.Restarts.ToArray());
 		}
 	}
+
+	[Fact]
+	public void LoadParametersOpensInTheConfiguredFolderElseTheLastUsedOne()
+	{
+		using (Pendant p = new Pendant())
+		{
+			ControllerData.Rights.Add("UAS_CFG_WRITE");
+			TpsFPSystemSettings settings = new TpsFPSystemSettings("");
+			settings.SetProperty("Calibration", "LoadMotorCalibLastPath", "ctrl:/cal/");
+			p.Calib();
+			p.Method("Calibration Parameters", "Load Calibration Parameters");
+			p.Click("Yes");
+			Assert.True(p.Shows("ctrl:/cal/"));
+			p.Click("Cancel");
+
+			settings.SetProperty("Calibration", "DefaultPath", "ctrl:/hd0a");
+			p.Method("Calibration Parameters", "Load Calibration Parameters");
+			p.Click("Yes");
+			Assert.True(p.Shows("ctrl:/hd0a/"));
+			p.Find<TextBox>(t => true).Text = "calib.cfg";
+			p.Click("OK");
+			Assert.Equal("ctrl:/cal/", new FPCalibViewSysSettings().LoadMotorCalibLastPath);
+			p.Click("No");
+			Assert.Empty(ControllerData.Restarts);
+		}
+	}
 }
