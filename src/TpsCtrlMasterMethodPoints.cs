@@ -127,7 +127,8 @@ namespace DRAVEVIO.Robotics.Tps.Calibration
 		}
 
 		/// <summary>
-		/// Adds a row for each robtarget parameter of the collection.
+		/// Adds a row for each robtarget parameter of the collection, then offers Calibrate by
+		/// the rows now shown.
 		/// </summary>
 		protected void AddRobTargetsToListView(MethodParameterCollection parameters)
 		{
@@ -141,6 +142,7 @@ namespace DRAVEVIO.Robotics.Tps.Calibration
 					_lvItems.Items.Add(item);
 				}
 			}
+			EnableMenus();
 		}
 
 		protected virtual string GetParamDescription(MethodParameter param)

@@ -380,12 +380,11 @@ namespace DRAVEVIO.Robotics.Tps.Calibration
 				{
 					//Check if the last valid point has values
 					bool pointsAreAssigned = false;
-					// The loop reads list items i-1 for i from nrPoints to currentPoints-1, so it
-					// inspects indices nrPoints-1 to currentPoints-2. Example: going from 6 to 4
-					// points checks items 3 and 4.
+					// The loop reads list items nrPoints to currentPoints-1, the rows that are
+					// removed. Example: going from 6 to 4 points checks items 4 and 5.
 					for (int i = nrPoints; i <= (currentPoints - 1); i++)
 					{
-						if(((MethodParameter)_lvItems.Items[i-1].Tag).Value != null)
+						if(((MethodParameter)_lvItems.Items[i].Tag).Value != null)
 						{
 							pointsAreAssigned = true;
 							break;

@@ -157,12 +157,21 @@ public class BaseFrameTests
 			ModPos(p, points, 2);
 			Assert.Equal(new[] { "Point1 | Modified", "Point2 | Modified", "Point3 | Modified" }, Pendant.Rows(points));
 
+			// Calibrate follows the count: offered only while every point is set.
 			count.SelectedIndex = 2;
 			Assert.Equal("Point5 | Not modified", Pendant.Rows(points)[4]);
+			Assert.Null(p.Find<Button>(b => b.Text == "Calibrate" && b.Enabled));
+			ModPos(p, points, 3);
+			// A removed point that is set: asked first; No keeps it.
 			count.SelectedIndex = 0;
 			p.Click("No");
 			Assert.Equal("5", count.Text);
-			Assert.Equal(5, points.Items.Count);
+			Assert.Equal("Point4 | Modified", Pendant.Rows(points)[3]);
+			// Only unset points removed: no question.
+			count.SelectedIndex = 1;
+			Assert.Null(p.Find<Button>(b => b.Text == "Yes"));
+			Assert.Equal(4, points.Items.Count);
+			Assert.NotNull(p.Find<Button>(b => b.Text == "Calibrate" && b.Enabled));
 			count.SelectedIndex = 0;
 			p.Click("Yes");
 			Assert.Equal(3, points.Items.Count);
