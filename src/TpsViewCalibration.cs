@@ -19,6 +19,7 @@ namespace DRAVEVIO.Robotics.Tps.Calibration
 		/// <param name="window">The window to show in</param>
 		/// <param name="mechUnitName">The unit; the first unit when null or empty</param>
 		/// <returns>The overview</returns>
+		/// <exception cref="GeneralException">No unit has the given name</exception>
 		public static TpsCtrlMechUnitRobCal Start(ITafSite tafSite, Control window, string mechUnitName)
 		{
 			try
@@ -33,6 +34,10 @@ namespace DRAVEVIO.Robotics.Tps.Calibration
 							info = mInfo;
 						}
 					}
+				}
+				if (info == null)
+				{
+					throw new GeneralException("No mechanical unit is named " + mechUnitName + ".");
 				}
 				MechUnit mechUnit = new MechUnit(info);
 				TpsCtrlMechUnitRobCal robCal = new TpsCtrlMechUnitRobCal();

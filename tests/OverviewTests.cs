@@ -1,6 +1,7 @@
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
+using DRAVEVIO.Robotics;
 using DRAVEVIO.Robotics.Dcl;
 using DRAVEVIO.Robotics.Dcl.Motion;
 using DRAVEVIO.Robotics.Dcl.Rapid;
@@ -27,6 +28,9 @@ public class OverviewTests
 	{
 		using (Pendant p = new Pendant())
 		{
+			GeneralException unknown = Assert.Throws<GeneralException>(() => p.Start("NO_SUCH_UNIT"));
+			Assert.Contains("NO_SUCH_UNIT", unknown.Message);
+			Assert.Empty(p.Window.Controls);
 			CalibrateAllAxes();
 			TpsCtrlMechUnitRobCal overview = p.Start();
 			Assert.Same(p.Window, overview.Parent);
