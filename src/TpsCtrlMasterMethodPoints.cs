@@ -113,7 +113,6 @@ namespace DRAVEVIO.Robotics.Tps.Calibration
 			_method = method;
 			LabelItem.Text = mechUnit.MechUnitInfo.Name;
 			InitListView();
-			EnableMenus();
 		}
 
 		/// <summary>
@@ -271,7 +270,6 @@ namespace DRAVEVIO.Robotics.Tps.Calibration
 			{
 				ResetRobTargets();
 				InitListView();
-				EnableMenus();
 			}
 			catch (Exception ex)
 			{
@@ -367,7 +365,6 @@ namespace DRAVEVIO.Robotics.Tps.Calibration
 						}
 					}
 					InitListView();
-					EnableMenus();
 				}
 			}
 			catch (Exception ex)
