@@ -687,6 +687,8 @@ namespace DRAVEVIO.Robotics.Tps.Calibration
                 Application.DoEvents();
                 if (e.DialogResult == DialogResult.No)
                 {
+                    // The dialog created for the refused method is not shown, so it is freed here.
+                    ((Control)e.State).Dispose();
                     return;
                 }
                 
@@ -785,10 +787,13 @@ namespace DRAVEVIO.Robotics.Tps.Calibration
         {
             try
             {
-                // On Cancel nothing is shown. The held rev-counter form is neither shown nor
-                // disposed here.
+                // On Cancel nothing is shown. The held rev-counter form and the selector, with
+                // the units it listed, are disposed here.
                 if (_mUnitSel.DialogResult == DialogResult.Cancel)
                 {
+                    _revCountUI.Dispose();
+                    _mUnitSel.Dispose();
+                    _mUnitSel = null;
                     return;
                 }
                 if (_revCountUI != null && _mUnitSel != null && _mUnitSel.GetSelectedMechUnits().Count > 0)
@@ -1112,16 +1117,16 @@ namespace DRAVEVIO.Robotics.Tps.Calibration
                         {
                             if (_listView != null)
                             {
+                                // The MechUnit objects of all listed units are disposed, checked
+                                // or not.
+                                foreach (ListViewItem item in _listView.Items)
+                                {
+                                    ((MechUnit)item.Tag).Dispose();
+                                }
                                 _listView.Dispose();
                             }
                             if (_selectedMechUnit != null)
                             {
-                                // Only MechUnit objects from the last selection are disposed.
-                                // Unchecked items' units are not disposed here.
-                                foreach (MechUnit mUnit in _selectedMechUnit)
-                                {
-                                    mUnit.Dispose();
-                                }
                                 _selectedMechUnit = null;
                             }
 
@@ -1242,6 +1247,10 @@ namespace DRAVEVIO.Robotics.Tps.Calibration
                                 // returns these same objects.
                                 item.Tag = mUnit;
                                 _listView.Items.Add(item);
+                            }
+                            else
+                            {
+                                mUnit.Dispose();
                             }
                         }
                     }

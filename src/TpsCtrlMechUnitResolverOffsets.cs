@@ -452,10 +452,9 @@ namespace DRAVEVIO.Robotics.Tps.Calibration
 				{
 					return;
 				}
-				// The text is taken from _itemSelected, the row that was last edited, but the
-				// value is read from the current selection. The code assumes both refer to the
-				// same row.
-				Windows.Forms.ListViewSubItem subitem = _itemSelected.SubItems[1];
+				// The selected row is reset: its text, validity and dirty flag are all taken from
+				// the current selection.
+				Windows.Forms.ListViewSubItem subitem = selectedItem.SubItems[1];
 				subitem.ForeColor = _lvItems.ForeColor;
 				subitem.Text = this.ToString(((Dcl.Motion.Axis)selectedItem.Tag).ResolverOffsetValue);
 				_tbChangeValue.Text = subitem.Text;
@@ -470,7 +469,7 @@ namespace DRAVEVIO.Robotics.Tps.Calibration
 				}
 
 				// Clears the flag so this row is not written back when Ready is pressed.
-				_bDirty[_itemSelected.Index] = false;
+				_bDirty[selectedItem.Index] = false;
 				_miReset.Enabled = false;
 				EvaluateActionItem();
 			}
@@ -483,8 +482,8 @@ namespace DRAVEVIO.Robotics.Tps.Calibration
 		private string ToString(double value)
 		{
 			// Always six decimals, e.g. 3.14159265 becomes "3.141593". The value is formatted with
-			// the current culture while parsing uses en-US.
-			return value.ToString("F6");
+			// the en-US number format that parsing uses, whatever the panel's culture is.
+			return value.ToString("F6", _usNFI);
 		}//ToStirng
 
 		private void _OnNumPad_Closed(object sender, System.EventArgs e)

@@ -357,9 +357,9 @@ namespace DRAVEVIO.Robotics.Tps.Calibration
 	            }
 	            catch (GeneralException ge)
 	            {
-	                // Only the pending-request error code is turned into a warning dialog, and
-	                // then the method returns. Any other GeneralException from the reset is
-	                // swallowed here, and execution carries on to the routine lookup.
+	                // Only the pending-request error code is turned into a warning dialog. Any
+	                // other GeneralException from the reset is reported. The method returns in
+	                // both cases, as the program pointer is still missing.
 	                if (ge.HResult == RtkPendingRequest)
 	                {
 	                    string resString = _calibTpsRM.GetString("COMMON_TXT_OK");
@@ -370,6 +370,8 @@ namespace DRAVEVIO.Robotics.Tps.Calibration
                             _calibTpsRM.GetString("VIEWCAL_TXT_GTPUWARNING"),MessageBoxIcon.Asterisk, strings);
 	                    return;
 	                }
+	                ExceptionHelp.HandleException(this, "ShowProgramEditorView", ge);
+	                return;
 	            }
 
 	            if(CheckIfServiceRoutineExists())
@@ -815,6 +817,7 @@ namespace DRAVEVIO.Robotics.Tps.Calibration
 						Rectangle source = new Rectangle(2,0, _robotImage.Width / 2 + 5, _robotImage.Height / 2 + 5);
 						e.Graphics.DrawImage(_robotImage, source, 0,0, _robotImage.Width, _robotImage.Height, GraphicsUnit.Pixel, imageAttributes);
 					}
+					imageAttributes.Dispose();
 				}
 			}
 			catch (GeneralException ge)

@@ -220,8 +220,9 @@ namespace DRAVEVIO.Robotics.Tps.Calibration
 
                    
             }
-            catch (DRAVEVIO.Robotics.GeneralException)
+            catch (DRAVEVIO.Robotics.GeneralException ge)
             {
+                ExceptionHelp.HandleException(this, "UpdateSMBMsg_Close", ge);
             }
             catch(Exception ex)
             {
@@ -266,8 +267,9 @@ namespace DRAVEVIO.Robotics.Tps.Calibration
                     MessageBoxButtons.YesNo);
                    
             }
-            catch (DRAVEVIO.Robotics.GeneralException)
+            catch (DRAVEVIO.Robotics.GeneralException ge)
             {
+                ExceptionHelp.HandleException(this, "UpdateCabMsg_Close", ge);
             }
             catch(Exception ex)
             {

@@ -136,11 +136,12 @@ namespace DRAVEVIO.Robotics.Dcl.Motion
             m.Calib = m.AbsAcc = m.Sis = m.AxisCalib = RobSMBStatus.RobSMBNOTVALID;
         }
 
-        /// <summary>Cabinet: sensor memory into cabinet; otherwise cabinet into sensor.</summary>
+        /// <summary>Cabinet: sensor memory into cabinet; otherwise cabinet into sensor. A cleared memory (no serial number) is not copied.</summary>
         public void SetSMBData(RobSMBControllerSelector s)
         {
-            if (s == RobSMBControllerSelector.Cabinet) _data.Cabinet.CopyFrom(_data.Sensor);
-            else _data.Sensor.CopyFrom(_data.Cabinet);
+            SmbMemoryData from = s == RobSMBControllerSelector.Cabinet ? _data.Sensor : _data.Cabinet;
+            if (from.Serial == "") throw new GeneralException("The memory to copy from holds no data.");
+            (s == RobSMBControllerSelector.Cabinet ? _data.Cabinet : _data.Sensor).CopyFrom(from);
         }
 
         #endregion

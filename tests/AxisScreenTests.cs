@@ -153,6 +153,9 @@ public class AxisScreenTests
 	[Fact]
 	public void ResolverOffsetsAreEditedCheckedResetAndWritten()
 	{
+		System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+		// A panel whose culture has a comma decimal separator.
+		System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
 		using (Pendant p = new Pendant())
 		{
 			p.Calib();
@@ -168,6 +171,10 @@ public class AxisScreenTests
 			p.Click(".");
 			p.Click("2");
 			p.Click("OK");
+			Assert.Equal("rob1_2 | 1.2 | Yes", Pendant.Rows(offsets)[1]);
+			// Reset on another selected row resets that row and keeps the edit.
+			Pendant.Tap(offsets, 2);
+			p.Click("Reset");
 			Assert.Equal("rob1_2 | 1.2 | Yes", Pendant.Rows(offsets)[1]);
 
 			p.Activate(offsets, "rob1_1");
@@ -190,5 +197,6 @@ public class AxisScreenTests
 			Assert.Equal(new[] { Controller.RestartModeType.Auto }, ControllerData.Restarts.ToArray());
 			Assert.Null(p.Find<TpsCtrlMechUnitResolverOffsets>(c => true));
 		}
+		System.Threading.Thread.CurrentThread.CurrentCulture = culture;
 	}
 }

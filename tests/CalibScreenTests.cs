@@ -76,6 +76,21 @@ public class CalibScreenTests
 			Assert.Equal("C-300", robot.Sensor.Serial);
 			Assert.False(p.Shows("Yes"));
 			Assert.Single(ControllerData.Restarts.ToArray());
+
+			// A copy that the controller refuses is reported, and no restart is asked for.
+			TextWriter stderr = System.Console.Error;
+			StringWriter errors = new StringWriter();
+			System.Console.SetError(errors);
+			robot.Cabinet.Serial = "";
+			p.Find<Button>(b => b.Name == "CalRobSmbUpdUpdSmbBtn").PerformClick();
+			p.Click("Yes");
+			Assert.Contains("UpdateSMBMsg_Close", errors.ToString());
+			robot.Sensor.Serial = "";
+			p.Find<Button>(b => b.Name == "CalRobSmbUpdUpdCabBtn").PerformClick();
+			p.Click("Yes");
+			System.Console.SetError(stderr);
+			Assert.Contains("UpdateCabMsg_Close", errors.ToString());
+			Assert.False(p.Shows("Yes"));
 		}
 	}
 
