@@ -1125,10 +1125,7 @@ namespace DRAVEVIO.Robotics.Tps.Calibration
                                 }
                                 _listView.Dispose();
                             }
-                            if (_selectedMechUnit != null)
-                            {
-                                _selectedMechUnit = null;
-                            }
+                            _selectedMechUnit = null;
 
                         }
                         base.Dispose(disposing);
