@@ -20,7 +20,7 @@ namespace DRAVEVIO.Robotics.Tps.Calibration
 		#region Fields
 		protected string _strReady;
 		protected string _strNotReady;
-		protected string _strprocessText;
+		protected string _strProcessText;
 		private Method _method;
 		private List<MechUnit> _mechUnits;
 		/// <summary>
@@ -130,7 +130,7 @@ namespace DRAVEVIO.Robotics.Tps.Calibration
 					return;
 				}
 				Cursor.Current = Cursors.WaitCursor;
-				LabelAction.Text = _strprocessText;
+				LabelAction.Text = _strProcessText;
 				LabelAction.Refresh();
 				foreach (MechUnit mechUnit in _mechUnits)
 				{

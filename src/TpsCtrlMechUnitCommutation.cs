@@ -39,7 +39,7 @@ namespace DRAVEVIO.Robotics.Tps.Calibration
 		{
 			_strReady = _calibTpsRM.GetString("VIEWCAL_TXT_COMMUTATED");
 			_strNotReady = _calibTpsRM.GetString("VIEWCAL_TXT_NOTCOMMUTATED");
-			_strprocessText = _calibTpsRM.GetString("VIEWCAL_TXT_METHOD_COMMUTATE_RUN");
+			_strProcessText = _calibTpsRM.GetString("VIEWCAL_TXT_METHOD_COMMUTATE_RUN");
 			LabelAction.Text = _calibTpsRM.GetString("VIEWCAL_TXT_METHOD_COMMUTATE_ACTION");
 			ActionItem.Text = _calibTpsRM.GetString("VIEWCAL_TXT_METHOD_COMMUTATE_START");
 		}

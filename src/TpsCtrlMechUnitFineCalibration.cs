@@ -39,7 +39,7 @@ namespace DRAVEVIO.Robotics.Tps.Calibration
 		{
 			_strReady = _calibTpsRM.GetString("VIEWCAL_TXT_CALIBRATED");
 			_strNotReady = _calibTpsRM.GetString("VIEWCAL_TXT_NOTCALIBRATED");
-			_strprocessText = _calibTpsRM.GetString("VIEWCAL_TXT_METHOD_FINE_RUN");
+			_strProcessText = _calibTpsRM.GetString("VIEWCAL_TXT_METHOD_FINE_RUN");
 			LabelAction.Text = _calibTpsRM.GetString("VIEWCAL_TXT_METHOD_FINE_ACTION");
 			ActionItem.Text = _calibTpsRM.GetString("VIEWCAL_TXT_METHOD_FINE_START");
 		}

@@ -30,7 +30,7 @@ namespace DRAVEVIO.Robotics.Tps.Calibration
 			// axis.
 			_strReady    = _calibTpsRM.GetString("VIEWCAL_TXT_REVCOUNTUPDATED");
 			_strNotReady = _calibTpsRM.GetString("VIEWCAL_TXT_NOTREVCOUNTUPDATED");
-			_strprocessText = _calibTpsRM.GetString("VIEWCAL_TXT_METHOD_REVCOUNT_RUN");
+			_strProcessText = _calibTpsRM.GetString("VIEWCAL_TXT_METHOD_REVCOUNT_RUN");
 			this.LabelAction.Text =  _calibTpsRM.GetString("VIEWCAL_TXT_METHOD_REVCOUNT_ACTION"); 
 			this.ActionItem.Text = _calibTpsRM.GetString("VIEWCAL_TXT_METHOD_UPDATE"); 
 		}//InitializeText
