@@ -360,7 +360,7 @@ namespace DRAVEVIO.Robotics.Tps.Calibration
                     // Invoke moves the update onto the UI thread, because the controller raises
                     // this event on another thread.
                     this.Invoke(
-						new EventHandler(_RefMechUnit_MechUnitDataChanged),
+						new EventHandler(UpdateRefMechActiveToolName),
 						new Object[] { sender, e });
                 }
             }
@@ -373,7 +373,7 @@ namespace DRAVEVIO.Robotics.Tps.Calibration
         /// <summary>
         /// Handle mechunit changed in other task.
         /// </summary>
-        private void _RefMechUnit_MechUnitDataChanged(object sender, EventArgs e)
+        private void UpdateRefMechActiveToolName(object sender, EventArgs e)
         {
             try
             {
@@ -384,7 +384,7 @@ namespace DRAVEVIO.Robotics.Tps.Calibration
             }
             catch (Exception ex)
             {
-                ExceptionHelp.GenerateException(this, "_RefMechUnit_MechUnitDataChanged", ex);
+                ExceptionHelp.GenerateException(this, "UpdateRefMechActiveToolName", ex);
             }
         }
 

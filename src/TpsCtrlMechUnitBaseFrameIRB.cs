@@ -333,7 +333,7 @@ namespace DRAVEVIO.Robotics.Tps.Calibration
                 {
                     // Marshalled onto the UI thread with Invoke, as in the Ext view's handler.
                     this.Invoke(
-						new EventHandler(_MechUnit_MechUnitDataChanged),
+						new EventHandler(UpdateActiveToolName),
 						new Object[] { sender, args });
                 }
             }
@@ -345,7 +345,7 @@ namespace DRAVEVIO.Robotics.Tps.Calibration
         /// <summary>
         /// Handle mechunit changed in other task.
         /// </summary>
-        private void _MechUnit_MechUnitDataChanged(object sender, EventArgs args)
+        private void UpdateActiveToolName(object sender, EventArgs args)
         {
             try
             {
@@ -356,7 +356,7 @@ namespace DRAVEVIO.Robotics.Tps.Calibration
             }
             catch (Exception e)
             {
-                ExceptionHelp.GenerateException(this, "_MechUnit_MechUnitDataChanged", e);
+                ExceptionHelp.GenerateException(this, "UpdateActiveToolName", e);
             }
         }
 

@@ -567,7 +567,7 @@ namespace DRAVEVIO.Robotics.Tps.Calibration
 				{
                  // Invoke marshals the label update onto the UI thread, because the event may be
                  // raised on another thread. Only active-tool changes are forwarded.
-                 Invoke(new EventHandler(_MechUnit_MechUnitDataChanged),
+                 Invoke(new EventHandler(UpdateActiveToolName),
 					new object[] {sender, args});
 				}
 			}
@@ -576,7 +576,7 @@ namespace DRAVEVIO.Robotics.Tps.Calibration
 				ExceptionHelp.HandleException(this, "_mechUnit_MechUnitDataChanged", err);
 			}
 		}
-		private void _MechUnit_MechUnitDataChanged(object sender, EventArgs args)
+		private void UpdateActiveToolName(object sender, EventArgs args)
 		{
 			try
 			{
@@ -587,7 +587,7 @@ namespace DRAVEVIO.Robotics.Tps.Calibration
 			}
 			catch(Exception err)
 			{
-				ExceptionHelp.GenerateException(this, "_MechUnit_MechUnitDataChanged", err);
+				ExceptionHelp.GenerateException(this, "UpdateActiveToolName", err);
 			}
 		}
 
@@ -602,7 +602,7 @@ namespace DRAVEVIO.Robotics.Tps.Calibration
 			{
 				if (e != null && e.Reason == DRAVEVIO.Robotics.Controllers.MotionDomain.MechanicalUnitDataChangeReason.ActiveToolChanged)
 				{
-				Invoke(new EventHandler(_RefMechUnit_MechUnitDataChanged),
+				Invoke(new EventHandler(UpdateRefMechActiveToolName),
 					new object[] {sender, e});
 				}
 			}
@@ -611,7 +611,7 @@ namespace DRAVEVIO.Robotics.Tps.Calibration
 				ExceptionHelp.HandleException(this, "_refMechUnit_MechUnitDataChanged", err);
 			}
 		}
-		private void _RefMechUnit_MechUnitDataChanged(object sender, EventArgs args)
+		private void UpdateRefMechActiveToolName(object sender, EventArgs args)
 		{
 			try
 			{
@@ -622,7 +622,7 @@ namespace DRAVEVIO.Robotics.Tps.Calibration
 			}
 			catch(Exception err)
 			{
-				ExceptionHelp.GenerateException(this, "_RefMechUnit_MechUnitDataChanged", err);
+				ExceptionHelp.GenerateException(this, "UpdateRefMechActiveToolName", err);
 			}
 		}
 	}
