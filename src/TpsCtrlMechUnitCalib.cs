@@ -273,9 +273,7 @@ namespace DRAVEVIO.Robotics.Tps.Calibration
 
             try
             {
-                StringBuilder sb = new StringBuilder();
                 _mechUnit = mechUnit;
-                Image img = _calibTpsRM.GetImage(_mechUnit.MechUnitInfo.Type);
 
                 _btCalibration.BackgroundImage = _calibTpsRM.GetImage("CalibOffsetValues.png");
                 _btRevCounters.BackgroundImage = _calibTpsRM.GetImage("RevCountersOffsets.png");
@@ -396,7 +394,7 @@ namespace DRAVEVIO.Robotics.Tps.Calibration
 
                 // The view level is read again on every selection, so a change in UAS settings
                 // takes effect without reopening the screen.
-                _uasViewLevel = (_tpsFPSystemSettings.GetProperty("UASViewLevel", "level"));
+                _uasViewLevel = _tpsFPSystemSettings.GetProperty("UASViewLevel", "level");
 
                 // i counts every method, including ones that are not listed. This keeps each
                 // item's ImageIndex pointing at its own image, because the image list holds one
@@ -430,14 +428,14 @@ namespace DRAVEVIO.Robotics.Tps.Calibration
         }
 
 
-        private void addItemToList(Method method, int ii)
+        private void addItemToList(Method method, int imageIndex)
         {
             try
             {
-                string method2LM = _calibTpsRM.GetDesc(method);
+                string description = _calibTpsRM.GetDesc(method);
                 // The "..." suffix marks that choosing the item opens a further dialog.
-                ListViewItem item = new ListViewItem(method2LM + "...");
-                item.ImageIndex = ii;
+                ListViewItem item = new ListViewItem(description + "...");
+                item.ImageIndex = imageIndex;
                 item.Tag = method;
                 _lvProcesses.Items.Add(item);
             }
@@ -930,7 +928,7 @@ namespace DRAVEVIO.Robotics.Tps.Calibration
                             cfgMem.ValidateFile(dlg.FileName, CfgLoadMode.ReplacePossible, out domType);
                             // Only files of the Transfer domain are accepted. A validation
                             // exception counts as invalid.
-                            isValid = (domType == CfgDomainType.Transfer) ? true : false;
+                            isValid = domType == CfgDomainType.Transfer;
                         }
                         catch (GeneralException)
                         {
