@@ -41,14 +41,14 @@ namespace DRAVEVIO.Robotics.Tps.Calibration
 				_tbChangeValue.Font = TpsFont.Font12b;
 
 				// Define Menu
-				Windows.Forms.MainMenu MyMenu = new Windows.Forms.MainMenu();
+				Windows.Forms.MainMenu menu = new Windows.Forms.MainMenu();
 				_miReset = new Windows.Forms.MenuItem();
 				_miReset.Enabled = false;
 				_miReset.Click += new EventHandler (this.OnReset_CmdBarItemPressed);
 
-				MyMenu.MenuItems.Add (_miReset);
+				menu.MenuItems.Add (_miReset);
 
-				this.Menu = MyMenu;
+				this.Menu = menu;
 
 				base.ActionItemEnabled = true;
 				base.CancelItemEnabled = true;
@@ -121,7 +121,7 @@ namespace DRAVEVIO.Robotics.Tps.Calibration
 				// Menu items are usable only while the numpad is closed, so Reset cannot fire
 				// while an edit is open.
 				bool bEnable = !_numPad.Enabled;
-				foreach ( Windows.Forms.MenuItem myMenuItem in ((Windows.Forms.Menu)this.Menu).MenuItems )
+				foreach ( Windows.Forms.MenuItem myMenuItem in this.Menu.MenuItems )
 				{
 					myMenuItem.Enabled = bEnable;
 				}
@@ -170,7 +170,7 @@ namespace DRAVEVIO.Robotics.Tps.Calibration
 			this.LabelItemType.Text = _calibTpsRM.GetString("VIEWCAL_TXT_MECHUNIT:");
 			_miReset.Text = _calibTpsRM.GetString("VIEWCAL_TXT_RESET");
 			this.Text = _calibTpsRM.GetString("VIEWCAL_TXT_PARAM");
-		}//InitilizeText
+		}//InitializeText
 
 		/// <summary>
 		/// Turning the object into the state that it can discard.
@@ -189,8 +189,8 @@ namespace DRAVEVIO.Robotics.Tps.Calibration
 						_numPad.Dispose();
 						foreach (Windows.Forms.ListViewItem item in _lvItems.Items)
 						{
-							Dcl.Motion.Axis info = (Dcl.Motion.Axis)item.Tag;
-							info.Dispose();
+							Dcl.Motion.Axis axis = (Dcl.Motion.Axis)item.Tag;
+							axis.Dispose();
 						}
 					}
 					base.Dispose(disposing);
@@ -235,7 +235,7 @@ namespace DRAVEVIO.Robotics.Tps.Calibration
 			{
 				ExceptionHelp.GenerateException(this, "ShowNumPad", e);
 			}
-		}//ShpwNumPad
+		}//ShowNumPad
 
 		/// <summary>
 		/// Initialize
@@ -484,7 +484,7 @@ namespace DRAVEVIO.Robotics.Tps.Calibration
 			// Always six decimals, e.g. 3.14159265 becomes "3.141593". The value is formatted with
 			// the en-US number format that parsing uses, whatever the panel's culture is.
 			return value.ToString("F6", _usNFI);
-		}//ToStirng
+		}//ToString
 
 		private void _OnNumPad_Closed(object sender, System.EventArgs e)
 		{
