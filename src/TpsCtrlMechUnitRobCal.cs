@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.Windows.Forms;
@@ -21,7 +20,7 @@ using MenuItem = DRAVEVIO.Robotics.Tps.Windows.Forms.MenuItem;
 namespace DRAVEVIO.Robotics.Tps.Calibration
 {
 	/// <summary>
-	/// Description of TpsCtrlMechUnitRoBCal.	
+	/// Description of TpsCtrlMechUnitRobCal.	
 	/// </summary>
 	public class TpsCtrlMechUnitRobCal : GTPUMasterDialog_Input1
 	{
@@ -61,7 +60,7 @@ namespace DRAVEVIO.Robotics.Tps.Calibration
                 ABBinit();
 
                 this.Name       = "RobCal";
-                _lvItemsSyncRoot = ((ICollection)_list.Items).SyncRoot;
+                _lvItemsSyncRoot = _list.Items.SyncRoot;
             }
 			catch	(GeneralException ge)	
 			{		ExceptionHelp.ReThrowException(this,"TpsCtrlMechUnitSMBStatus",ge);	}
@@ -303,9 +302,9 @@ namespace DRAVEVIO.Robotics.Tps.Calibration
 				// The controller's command server returns the URL of the task that owns the
 				// mechanical unit. If it returns null or an empty string, _task stays null, and
 				// every later use of _task in this class depends on it having been set.
-				Dcl.Motion.Motion.CallCmdServer(_mechUnit.MechUnitInfo.Url + @"", "Task",string.Empty, out url);
+				Dcl.Motion.Motion.CallCmdServer(_mechUnit.MechUnitInfo.Url, "Task",string.Empty, out url);
 
-				if (!(string.IsNullOrEmpty(url)))
+				if (!string.IsNullOrEmpty(url))
 				{
 				    _task = new Task(new TaskInfo(url));
 				}
@@ -389,7 +388,7 @@ namespace DRAVEVIO.Robotics.Tps.Calibration
                         // confirm before the pointer is moved. The answer arrives asynchronously
                         // through PPToRoutineExists. If the calibration routine itself is already
                         // the one running, the editor is simply opened.
-                        if(!((SymbolInfo)(_task.ProgramPointer.Routine)).Name.Equals(_mechUnit.RobCalibrationInfo.RobCalibrationData.CalibrationMethodUsed, StringComparison.OrdinalIgnoreCase))
+                        if(!((SymbolInfo)_task.ProgramPointer.Routine).Name.Equals(_mechUnit.RobCalibrationInfo.RobCalibrationData.CalibrationMethodUsed, StringComparison.OrdinalIgnoreCase))
                         {
                             string resYes   = _calibTpsRM.GetString("COMMON_TXT_YES");
                             string resNo    = _calibTpsRM.GetString("COMMON_TXT_NO");
