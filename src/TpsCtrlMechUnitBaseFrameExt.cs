@@ -210,10 +210,9 @@ namespace DRAVEVIO.Robotics.Tps.Calibration
                 // Get Calib TCP position
                 RCT.JointTarget calibTCPPos = RCT.JointTarget.Undefined;
 				
-            	Task task = null;
               	// When the calibrated unit's task can be resolved, its joint target supplies the
               	// external axes.
-              	task =  Rapid.GetTaskReference(_mechUnit.Task);
+              	Task task = Rapid.GetTaskReference(_mechUnit.Task);
             	if (task != null)
             		calibTCPPos = task.GetJointTarget();
             	else

@@ -508,13 +508,13 @@ namespace DRAVEVIO.Robotics.Tps.Calibration
 				// as the reference. Only the translation is compared, so a pure reorientation
 				// counts as no move on either side.
 				bool differentTransBase = TransDiff(robTarget.Trans, _prevRobTarget.Trans);
-				bool differentTransInd = TransDiff(robTargetRel.Trans, _prevRobTargetRelative.Trans);
+				bool differentTransRelative = TransDiff(robTargetRel.Trans, _prevRobTargetRelative.Trans);
 
 				// Here the robot base position is unchanged but the measuring unit moved, so the
 				// pair cannot belong to one physical motion and is rejected.
 				if(!differentTransBase)
 				{
-					if(differentTransInd)
+					if(differentTransRelative)
 					{
 						return false;
 					}
@@ -523,7 +523,7 @@ namespace DRAVEVIO.Robotics.Tps.Calibration
 				// rejected for the same reason.
 				if(differentTransBase)
 				{
-					if(!differentTransInd)
+					if(!differentTransRelative)
 					{
 						return false;
 					}

@@ -261,7 +261,7 @@ namespace DRAVEVIO.Robotics.Tps.Calibration
 		private void _OnNumPad_Closed(object sender, System.EventArgs e)
 		{
 			try {
-				if ((this._numPad.DialogResult == DialogResult.Cancel)) {
+				if (this._numPad.DialogResult == DialogResult.Cancel) {
 					// Any target that is not X or Y is taken to be Z, so the pad's target must
 					// always be one of the three boxes.
 					if (this._numPad.Target.Equals(this._tbX)) {
